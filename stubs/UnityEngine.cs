@@ -333,7 +333,7 @@ namespace UnityEngine {
 		internal class Routine {
 			public MonoBehaviour owner;
 			public IEnumerator body;
-			public float resumeAt;
+			public double resumeAt;
 			public int frame;
 		}
 
@@ -341,10 +341,11 @@ namespace UnityEngine {
 		static List<Routine> routines = new List<Routine>();
 		static Dictionary<(Collider, Collider), string> contacts = new Dictionary<(Collider, Collider), string>();
 		static int frames;
+		static double clock; // Time.time without a float's drift over many frames
 
 		public static void Frame(float seconds) {
 			Time.deltaTime = seconds;
-			Time.time += seconds;
+			Time.time = (float)(clock += seconds);
 			frames++;
 			for (int i = 0; i < GameObject.scene.Count; i++)
 				foreach (var b in Behaviours(GameObject.scene[i]).Where(b => !b.started)) {
@@ -353,7 +354,7 @@ namespace UnityEngine {
 				}
 			foreach (var b in GameObject.Live().SelectMany(Behaviours).Where(b => b.started).ToList()) Send(b, "Update");
 			foreach (var r in routines.ToList())
-				if (r.owner.destroyed || r.frame < frames && Time.time >= r.resumeAt) {
+				if (r.owner.destroyed || r.frame < frames && clock >= r.resumeAt) {
 					routines.Remove(r);
 					if (!r.owner.destroyed) Resume(r);
 				}
@@ -377,7 +378,7 @@ namespace UnityEngine {
 		// Runs a coroutine to its next yield; null waits a frame, WaitForSeconds its seconds.
 		internal static void Resume(Routine r) {
 			if (!r.body.MoveNext()) return;
-			r.resumeAt = Time.time + ((r.body.Current as WaitForSeconds)?.seconds ?? 0);
+			r.resumeAt = clock + ((r.body.Current as WaitForSeconds)?.seconds ?? 0);
 			r.frame = frames;
 			routines.Add(r);
 		}
