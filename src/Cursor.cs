@@ -91,11 +91,11 @@ public class Cursor : MonoBehaviour {
 	}
 
 	public void Grow() {
-		
+		ChangeScore(1);
 	}
 
 	public void Shrink() {
-		
+		ChangeScore(-1);
 	}
 
 

@@ -35,6 +35,7 @@ public class Grump : MonoBehaviour
     public void BeGrumpy()
     {
         Cursor.Instance.ChangeScore(1);
+        Jumbotron.Instance.DisplayGrumpMessage();
         cooldown = cooldownTime;
     }
 
