@@ -43,7 +43,7 @@ public static class Program {
 				case "wait": seconds = float.Parse(word[1]); break;
 				default: return false;
 			}
-		} catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException) {
+		} catch {
 			return false;
 		}
 		for (int i = Math.Max(1, (int)MathF.Round(seconds / FrameTime)); i > 0; i--) Engine.Frame(FrameTime);
@@ -158,10 +158,10 @@ public static class Program {
 		p.capsule = g.AddComponent<CapsuleCollider>();
 		p.capsule.center = new Vector3(0, 1, 0);
 		foreach (var f in typeof(Person).GetFields().Where(f => f.FieldType == typeof(SpriteRenderer))) f.SetValue(p, g.AddComponent<SpriteRenderer>());
-		p.bodyColors = new[] { new Color(0.8f, 0.1f, 0.1f), new Color(0.1f, 0.3f, 0.8f), new Color(1, 0.8f, 0.1f) };
-		p.skinColors = new[] { new Color(1, 0.85f, 0.7f), new Color(0.75f, 0.55f, 0.4f), new Color(0.45f, 0.3f, 0.2f) };
-		p.legColors = new[] { new Color(0.2f, 0.2f, 0.3f), new Color(0.5f, 0.4f, 0.3f) };
-		p.hairColors = new[] { new Color(0.1f, 0.05f, 0), new Color(0.9f, 0.8f, 0.4f), new Color(0.6f, 0.2f, 0.1f) };
+		p.bodyColors = new[] { new Color(1, 0, 0), new Color(0, 0, 1) };
+		p.skinColors = new[] { new Color(1, 0.8f, 0.7f), new Color(0.5f, 0.3f, 0.2f) };
+		p.legColors = new[] { new Color(0, 0, 0.3f), new Color(0.5f, 0.4f, 0.3f) };
+		p.hairColors = new[] { new Color(0, 0, 0), new Color(1, 0.8f, 0.4f) };
 		p.hairOptions = Enumerable.Range(1, 7).Select(i => new Sprite { name = "hair " + i }).ToArray();
 		p.mouthOptions = new[] { "smile", "grin", "open" }.Select(n => new Sprite { name = n }).ToArray();
 		p.animator = g.AddComponent<Animator>();

@@ -22,7 +22,7 @@ namespace DG.Tweening.Core {
 namespace DG.Tweening {
 	public enum LoopType { Restart, Yoyo }
 	public enum RotateMode { Fast, FastBeyond360 }
-	public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+	public enum LogBehaviour { ErrorsOnly }
 
 	public abstract class Tween {
 		internal Transform target;
@@ -70,7 +70,7 @@ namespace DG.Tweening {
 	}
 
 	public class Sequence : Tween {
-		readonly List<(float at, Tween tween)> parts = new List<(float, Tween)>();
+		readonly List<(float at, Tween tween)> parts = new();
 		float lastInsert;
 
 		public Sequence Append(Tween t) => Insert(duration, t);
@@ -90,7 +90,7 @@ namespace DG.Tweening {
 	}
 
 	public static class DOTween {
-		internal static readonly List<Tween> active = new List<Tween>();
+		internal static readonly List<Tween> active = new();
 		static GameObject runner;
 
 		class Runner : MonoBehaviour {

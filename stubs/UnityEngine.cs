@@ -106,8 +106,8 @@ namespace UnityEngine {
 	}
 
 	public class GameObject : Object {
-		internal static List<GameObject> scene = new List<GameObject>();
-		internal List<Component> components = new List<Component>();
+		internal static List<GameObject> scene = new();
+		internal List<Component> components = new();
 		internal bool kept;
 		public string tag = "Untagged";
 		public int layer;
@@ -229,7 +229,7 @@ namespace UnityEngine {
 	}
 
 	public static class Physics {
-		internal static HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+		internal static HashSet<(Collider, Collider)> ignored = new();
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) {
 			hitInfo = default;
@@ -262,7 +262,7 @@ namespace UnityEngine {
 	public class MeshRenderer : Renderer { }
 
 	public class Material : Object {
-		public readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+		public readonly Dictionary<string, Texture> textures = new();
 		public void SetTexture(string name, Texture value) => textures[name] = value;
 	}
 
@@ -293,9 +293,9 @@ namespace UnityEngine {
 	public static class Input {
 		public static bool mousePresent;
 		public static Vector3 mousePosition;
-		public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-		public static readonly HashSet<int> mouseButtonsDown = new HashSet<int>();
+		public static readonly Dictionary<string, float> axes = new();
+		public static readonly HashSet<KeyCode> keysDown = new();
+		public static readonly HashSet<int> mouseButtonsDown = new();
 		public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
 		public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 		public static bool GetMouseButtonDown(int button) => mouseButtonsDown.Contains(button);
@@ -337,9 +337,9 @@ namespace UnityEngine {
 			public int frame;
 		}
 
-		internal static List<Object> doomed = new List<Object>();
-		static List<Routine> routines = new List<Routine>();
-		static Dictionary<(Collider, Collider), string> contacts = new Dictionary<(Collider, Collider), string>();
+		internal static List<Object> doomed = new();
+		static List<Routine> routines = new();
+		static Dictionary<(Collider, Collider), string> contacts = new();
 		static int frames;
 		static double clock; // Time.time without a float's drift over many frames
 
@@ -421,7 +421,7 @@ namespace UnityEngine {
 namespace UnityEngine.SceneManagement {
 	// The host registers a builder for each scene; a load takes effect at the end of the frame.
 	public static class SceneManager {
-		public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+		public static readonly Dictionary<string, Action> builders = new();
 		public static string activeScene;
 		internal static string pending;
 		public static void LoadScene(string sceneName) => pending = sceneName;
