@@ -50,7 +50,7 @@ namespace UnityEngine {
 		public Vector3 min => center - size * 0.5f;
 		public Vector3 max => center + size * 0.5f;
 		public bool Intersects(Bounds o) {
-			for (int i = 0; i < 3; i++) if (min[i] > o.max[i] || max[i] < o.min[i]) return false;
+			for (int i = 0; i < 3; i++) if (Math.Abs(center[i] - o.center[i]) > (size[i] + o.size[i]) / 2) return false;
 			return true;
 		}
 	}
@@ -195,8 +195,9 @@ namespace UnityEngine {
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
 			hitInfo = default;
 			float near = 0, far = maxDistance;
+			Vector3 min = bounds.min, max = bounds.max;
 			for (int i = 0; i < 3; i++) {
-				float t1 = (bounds.min[i] - ray.origin[i]) / ray.direction[i], t2 = (bounds.max[i] - ray.origin[i]) / ray.direction[i];
+				float t1 = (min[i] - ray.origin[i]) / ray.direction[i], t2 = (max[i] - ray.origin[i]) / ray.direction[i];
 				near = Math.Max(near, Math.Min(t1, t2));
 				far = Math.Min(far, Math.Max(t1, t2));
 			}
