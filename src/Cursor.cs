@@ -23,6 +23,7 @@ public class Cursor : MonoBehaviour {
 
 	protected float wonHeight = 6f;
 	protected float wonRadius = 1f;
+	protected bool won;
 
 	private static Cursor _instance;
 
@@ -62,8 +63,9 @@ public class Cursor : MonoBehaviour {
 			RaycastHit hit;
 			
 			// Only the stadium layer is hit, so the cursor rides on the stands.
-			Physics.Raycast(cursorRay, out hit, Mathf.Infinity, stadiumLayer);
-			transform.position = hit.point;
+			if(Physics.Raycast(cursorRay, out hit, Mathf.Infinity, stadiumLayer)) {
+				transform.position = hit.point;
+			}
 		}
 
 	}
@@ -73,7 +75,8 @@ public class Cursor : MonoBehaviour {
 		// exactly.
 		score = Mathf.Clamp(score + delta, 0, winningScore);
 
-		if(score == winningScore) {
+		if(score == winningScore && !won) {
+			won = true;
 			baseHeight += wonHeight;
 			baseRadius += wonRadius;
 			StadiumSection.baseMoveSpeed += StadiumSection.winSpeed;

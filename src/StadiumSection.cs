@@ -72,14 +72,14 @@ public class StadiumSection : MonoBehaviour
 
     private void Update()
 	{
-        // Keys change the speed directly, with no clamp.
+        // Keys change the speed directly, with no clamp; each section adds its share of 0.025.
         if (Input.GetKeyDown(KeyCode.RightArrow))
         {
-            moveSpeed += 0.025f;
+            moveSpeed += 0.025f / sections;
         }
         if (Input.GetKeyDown(KeyCode.LeftArrow))
         {
-            moveSpeed -= 0.025f;
+            moveSpeed -= 0.025f / sections;
         }
 
         transform.position -= new Vector3(moveSpeed, 0.0f, 0.0f);

@@ -25,7 +25,7 @@ public class Tossable : MonoBehaviour
             Person p = c.collider.GetComponent<Person>();
             if (p.GetEnthusiasm() > 0.0f)
             {
-                GetComponent<Rigidbody>().velocity = Vector3.up * 10.0f;
+                GetComponent<Rigidbody>().velocity = Vector3.up * tossForceMagnitude;
             }
             else
             {

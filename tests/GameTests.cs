@@ -65,10 +65,9 @@ public class GameTests {
 		section.position = new Vector3(-40, 0, 0);
 		Run("wait 0");
 		Assert.Equal(20 - StadiumSection.moveSpeed, section.position.x, 4);
-		// Each section's Update applies the key to the shared speed.
 		float speed = StadiumSection.moveSpeed;
 		Run("key RightArrow");
-		Assert.Equal(speed + 0.025f * sections.Length, StadiumSection.moveSpeed, 4);
+		Assert.Equal(speed + 0.025f, StadiumSection.moveSpeed, 4);
 		Run("key LeftArrow");
 		Assert.Equal(speed, StadiumSection.moveSpeed, 4);
 	}
@@ -194,9 +193,10 @@ public class GameTests {
 		Run("wait 0");
 		Assert.StartsWith("you win", Shown());
 		Assert.True(cursor.winParticles.activeSelf);
-		Assert.Equal(BaseMoveSpeed + StadiumSection.winSpeed + StadiumSection.extraSpeed, StadiumSection.moveSpeed, 4);
 		string clock = Jumbotron.Instance.texts[0].text;
+		// A point past the win adds no second win bonus.
 		Run("key UpArrow");
+		Assert.Equal(BaseMoveSpeed + StadiumSection.winSpeed + StadiumSection.extraSpeed, StadiumSection.moveSpeed, 4);
 		Run("wait 20");
 		Assert.Equal(9, cursor.score);
 		Assert.Equal(clock, Jumbotron.Instance.texts[0].text);
