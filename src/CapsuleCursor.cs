@@ -25,8 +25,9 @@ public class CapsuleCursor : MonoBehaviour {
 		Ray ray = Camera.main.ScreenPointToRay(new Vector2(Screen.width/2, Screen.height/2));
 		RaycastHit hit;
 		// Aims from the screen centre, not the mouse, and hits only the stadium collider.
-		stadium.Raycast(ray, out hit, Mathf.Infinity);
-		transform.position = hit.point;
+		if(stadium.Raycast(ray, out hit, Mathf.Infinity)) {
+			transform.position = hit.point;
+		}
 	}
 
 	void OnTriggerStay(Collider obj){
