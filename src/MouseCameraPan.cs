@@ -15,11 +15,9 @@ public class MouseCameraPan : MonoBehaviour
         {
             if (Input.mousePosition.x < screenThreshold)
             {
-                Transform camTrans = GetComponent<Camera>().transform;
-
                 // At x 0 the factor is 1, full speed 0.5; at x 125 it is 0.5, speed 0.25. minBound
                 // and maxBound are not applied.
-                camTrans.position += new Vector3(-Mathf.Lerp(0.0f, maxMoveSpeed, (screenThreshold - Input.mousePosition.x) / screenThreshold), 0.0f, 0.0f);                
+                GetComponent<Camera>().transform.position += new Vector3(-Mathf.Lerp(0.0f, maxMoveSpeed, (screenThreshold - Input.mousePosition.x) / screenThreshold), 0.0f, 0.0f);                
             }
             else if (Input.mousePosition.x > Screen.width - screenThreshold)
             {
